@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class DropDragWeapon : MonoBehaviour {
+	public int WeaponNo;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class FuelTimer : MonoBehaviour {
+	public void LeaveScene(){
+		PlayerPrefs.Save ();
+	}
+}
