@@ -31,7 +31,6 @@ namespace UnityEngine
 		public static Vector3 up => new Vector3(0, 1, 0);
 		public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
 		public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-		public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
 		public static Vector3 operator *(Vector3 a, float f) => new Vector3(a.x * f, a.y * f, a.z * f);
 		public static float Distance(Vector3 a, Vector3 b) { Vector3 d = a - b; return (float)Math.Sqrt(d.x * d.x + d.y * d.y + d.z * d.z); }
 	}
@@ -66,8 +65,8 @@ namespace UnityEngine
 	{
 		static System.Random rnd = new System.Random();
 		public static int Range(int min, int max) => rnd.Next(min, max);
-		public static float Range(float min, float max) => min + (float)rnd.NextDouble() * (max - min);
-		public static Vector3 insideUnitSphere => new Vector3(Range(-.57f, .57f), Range(-.57f, .57f), Range(-.57f, .57f));
+		static float Unit() => (float)rnd.NextDouble() * 1.14f - .57f;
+		public static Vector3 insideUnitSphere => new Vector3(Unit(), Unit(), Unit());
 	}
 
 	public static class Time

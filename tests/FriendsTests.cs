@@ -25,6 +25,13 @@ public class FriendsTests
 		}).GetComponent<Users>();
 	}
 
+	// other asks me, and I accept: the two are friends.
+	static void Befriend(int me, int other)
+	{
+		Play.Post("addFriend.php", "my_id=" + other + "&friend_id=" + me);
+		Play.Post("AcceptCancelFriend.php", "state=1&oid=" + Play.Post("CheckFriendReqs.php", "game_id=" + me).Split('|')[1]);
+	}
+
 	// from invites to, and to accepts: the two share a lobby.
 	static void Lobby(int from, int to)
 	{
@@ -89,11 +96,8 @@ public class FriendsTests
 	{
 		Play.Server();
 		int me = Player("Ana"), bea = Player("Bea"), cid = Player("Cid");
-		foreach (int friend in new[] { bea, cid })
-		{
-			Play.Post("addFriend.php", "my_id=" + friend + "&friend_id=" + me);
-			Play.Post("AcceptCancelFriend.php", "state=1&oid=" + Play.Post("CheckFriendReqs.php", "game_id=" + me).Split('|')[1]);
-		}
+		Befriend(me, bea);
+		Befriend(me, cid);
 		Lobby(bea, Player("Dan"));
 		Play.Menu(() => PlayerPrefs.SetInt("game_id", me));
 		Scenes.Run(.1f);
@@ -109,7 +113,10 @@ public class FriendsTests
 	{
 		Users users = Ana(out int me);
 		int bea = Player("Bea");
-		users.InviteFriend(bea);
+		Befriend(me, bea);
+		users.GetFriendList();
+		Scenes.Run(.1f);
+		users.FriendBox.GetChild(0).GetComponent<OnlineFriend>().Invite();
 		Assert.StartsWith("Ana|", Play.Post("CheckInvites.php", "game_id=" + bea));
 		WorkerMenu menu = users.GetComponent<WorkerMenu>();
 		Assert.True(menu.Master && menu.duo);
