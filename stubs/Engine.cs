@@ -178,7 +178,7 @@ namespace UnityEngine
 					{
 						object v = f.GetValue(c);
 						if (v is Object o && map.TryGetValue(o, out Object n)) f.SetValue(c, n);
-						if (v is Array a && !(v is string))
+						if (v is Array a)
 						{
 							a = (Array)a.Clone();
 							for (int i = 0; i < a.Length; i++)

@@ -57,6 +57,14 @@ public static class FriendsServer
 		return a == null ? "" : Name(a.from) + "|" + a.id;
 	}
 
+	// Closes the open ask of that id and returns it; null where there is none.
+	static Ask Close(List<Ask> asks, int id)
+	{
+		Ask a = asks.Find(x => x.id == id && x.open);
+		if (a != null) a.open = false;
+		return a;
+	}
+
 	static string Answer(string page, NameValueCollection form)
 	{
 		int Id(string field) => int.Parse(form[field]);
@@ -71,12 +79,8 @@ public static class FriendsServer
 			case "CheckFriendReqs.php":
 				return Oldest(requests, Id("game_id"));
 			case "AcceptCancelFriend.php":
-				Ask request = requests.Find(x => x.id == Id("oid") && x.open);
-				if (request != null)
-				{
-					if (form["state"] == "1") friends.Add((request.from, request.to));
-					request.open = false;
-				}
+				Ask request = Close(requests, Id("oid"));
+				if (request != null && form["state"] == "1") friends.Add((request.from, request.to));
 				return "ok";
 			case "FriendList.php":
 				int me = Id("game_id");
@@ -91,16 +95,12 @@ public static class FriendsServer
 			case "CheckInvites.php":
 				return Oldest(invitations, Id("game_id"));
 			case "UpdateMatchInv.php":
-				Ask invitation = invitations.Find(x => x.id == Id("event_id") && x.open);
-				if (invitation != null)
+				Ask invitation = Close(invitations, Id("event_id"));
+				if (invitation != null && form["stat"] == "1")
 				{
-					invitation.open = false;
-					if (form["stat"] == "1")
-					{
-						lobbies.Remove(LobbyOf(invitation.from));
-						lobbies.Remove(LobbyOf(invitation.to));
-						lobbies.Add(new Lobby { team = invitation.id, a = invitation.from, b = invitation.to });
-					}
+					lobbies.Remove(LobbyOf(invitation.from));
+					lobbies.Remove(LobbyOf(invitation.to));
+					lobbies.Add(new Lobby { team = invitation.id, a = invitation.from, b = invitation.to });
 				}
 				return "ok";
 			case "ChangeMyStat.php":
