@@ -196,13 +196,13 @@ public class ControlObject : Photon.MonoBehaviour {
 
 	void Update(){
 		#region Lets Start
-		if (myPlayerBehav.HelmetMultipler > 0) {
+		if (myPlayerBehav && myPlayerBehav.HelmetMultipler > 0) {
 			helmetLive.fillAmount = 1f-(myPlayerBehav.HelmetLive/100f);
 		}
-		if (myPlayerBehav.VestMultipler > 0) {
+		if (myPlayerBehav && myPlayerBehav.VestMultipler > 0) {
 			VestLive.fillAmount = 1f-(myPlayerBehav.VestLive/100f);
 		}
-		if (myPlayerBehav.crouch) {
+		if (myPlayerBehav && myPlayerBehav.crouch) {
 			Croucht.texture = Crouchers [1];
 		} else {
 			Croucht.texture = Crouchers [0];
@@ -830,14 +830,14 @@ public class ControlObject : Photon.MonoBehaviour {
 			UsingHealthCare = true;
 			ScreenCount=0;
 			ScreenStarter=4;
-			StartCoroutine (HealthCount (UseId));
+			StartCoroutine ("HealthCount", UseId);
 				}
 		}
 		if (Bag [UseId] == 1) {
 			UsingPills = true;
 			ScreenCount=0;
 			ScreenStarter=2;
-			StartCoroutine (PillCount (UseId));
+			StartCoroutine ("PillCount", UseId);
 		}
 		//planting(leftmine)
 		if (Bag [UseId] == 16) {
@@ -852,7 +852,7 @@ public class ControlObject : Photon.MonoBehaviour {
 		Leftmine.GetComponent<MineScript> ().OwnerID = ID;
 	}
 	void cancelPills(){
-		StopCoroutine (PillCount (-1));
+		StopCoroutine ("PillCount");
 		HealthExpectBar.fillAmount = 0;
 		CounterImage.fillAmount = 0;
 		UsingPills = false;
@@ -874,12 +874,13 @@ public class ControlObject : Photon.MonoBehaviour {
 				pillCounter = 60f;
 			}
 			PillEffect = true;
+			CancelInvoke ("PillMe");
 			InvokeRepeating ("PillMe",1,3);
 			UsingPills = false;
 		}
 	}
 	public void cancelHealth(){
-		StopCoroutine (HealthCount (-1));
+		StopCoroutine ("HealthCount");
 		HealthExpectBar.fillAmount = 0;
 		CounterImage.fillAmount = 0;
 		UsingHealthCare = false;
@@ -925,7 +926,7 @@ public class ControlObject : Photon.MonoBehaviour {
 		RankScore.text = Mathf.FloorToInt (20 / ((1 + GameObject.FindGameObjectsWithTag ("Enemy").Length*1f) / StartPlayerCount)).ToString ();
 		RankPoint = 20 / ((1 + GameObject.FindGameObjectsWithTag ("Enemy").Length*1f)/StartPlayerCount);
 		KillPoint = KillCount * 50;
-		queryMultipler =(GameObject.FindGameObjectsWithTag ("Enemy").Length == 0)? 2 : (1 - GameObject.FindGameObjectsWithTag ("Enemy").Length / StartPlayerCount);
+		queryMultipler =(GameObject.FindGameObjectsWithTag ("Enemy").Length == 0)? 2 : (1 - GameObject.FindGameObjectsWithTag ("Enemy").Length*1f / StartPlayerCount);
 		PointTotal = queryMultipler*(KillPoint+RankPoint+dmgTotal);
 		TotalPointText.text = Mathf.FloorToInt (PointTotal).ToString();
 		GiveScore ();

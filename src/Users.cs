@@ -284,9 +284,9 @@ public class Users : MonoBehaviour
 	public void AddFriend()
 	{
 		GetComponent<MenuEngine>().AddFriendO.SetActive(false);
-		AddFriendId = System.Convert.ToInt32 (IDs[0].text ) * 1000000 + System.Convert.ToInt32 (IDs[1].text ) * 1000 + System.Convert.ToInt32 (IDs[2].text ) ;
 		if(IDs[0].text .Length == 3 && IDs[1].text.Length == 3  && IDs[2].text.Length ==3)
 		{
+			AddFriendId = System.Convert.ToInt32 (IDs[0].text ) * 1000000 + System.Convert.ToInt32 (IDs[1].text ) * 1000 + System.Convert.ToInt32 (IDs[2].text ) ;
 			StartCoroutine(AddFriendRoutine(AddFriendId));
 		}
 

@@ -288,7 +288,7 @@ Matching = false;
         Debug.Log("OnPhotonRandomJoinFailed got called. Happens if no room is available (or all full or invisible or closed). JoinrRandom filter-options can limit available rooms.");
 
         // Each failed random join uses one retry. A new search only starts if matching is still
-        // on, so StopTry stops the retry chain at the next failure.
+        // on, so StopTry stops the retry chain, and the room made when it ends, at the next failure.
         if (RandomCount > 0)
         {
             RandomCount--;
@@ -301,7 +301,7 @@ Matching = false;
             }
             return;
         }
-        else
+        else if (Matching)
         {
 
             string duof = (duo) ? "1" : "0";
@@ -351,7 +351,7 @@ Matching = false;
       
         Debug.Log("OnCreatedRoom");
 
-        if (!duo)
+        if (!autoaim)
         {
             PlayerPrefs.SetInt("LoadLevel", 2);
         }

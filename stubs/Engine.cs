@@ -327,13 +327,16 @@ namespace UnityEngine
 
 		public static void print(object message) => Debug.Log(message);
 
-		public void StartCoroutine(IEnumerator routine)
+		public void StartCoroutine(IEnumerator routine) => StartRoutine(routine, null);
+		public void StartCoroutine(string methodName, object value) =>
+			StartRoutine((IEnumerator)GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(this, new[] { value }), methodName);
+		void StartRoutine(IEnumerator routine, string name)
 		{
-			var t = new Application.Timer { owner = this, routine = routine };
+			var t = new Application.Timer { owner = this, routine = routine, name = name };
 			Application.timers.Add(t);
 			Application.Resume(t);
 		}
-		public void StopCoroutine(IEnumerator routine) => Application.timers.RemoveAll(t => t.routine == routine);
+		public void StopCoroutine(string methodName) => Application.timers.RemoveAll(t => t.owner == this && t.name == methodName);
 		public void InvokeRepeating(string method, float time, float repeatRate) =>
 			Application.timers.Add(new Application.Timer { owner = this, method = method, at = Application.clock + time, rate = repeatRate, frame = Application.frame });
 		public void CancelInvoke(string method = null) =>
@@ -362,7 +365,7 @@ namespace UnityEngine
 		{
 			public MonoBehaviour owner;
 			public IEnumerator routine;
-			public string method;
+			public string method, name;
 			public double at;
 			public float rate;
 			public int frame;

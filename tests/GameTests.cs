@@ -11,7 +11,10 @@ public class GameTests
 	public void G1_SoloMatchStart()
 	{
 		ControlObject co = Play.Game();
+		co.myPlayerBehav = null;
 		Scenes.Run(.2f);
+		Assert.Empty(Application.Errors);
+		Assert.NotNull(co.myPlayerBehav);
 		Assert.NotNull(GameObject.FindGameObjectWithTag("Chopper"));
 		Assert.Equal("Game Starts in 59", co.InfoText.text);
 		Assert.Equal("1", co.Alives.text);
@@ -150,6 +153,18 @@ public class GameTests
 		co.UseItem(0);
 		Scenes.Run(6.1f);
 		Assert.True(co.myPlayerBehav.life > 85);
+		// Used again, a pill waits anew; a pill on top of another heals once every 3 s.
+		co.myPlayerBehav.life = 20;
+		co.GrabItem(1);
+		co.UseItem(0);
+		Scenes.Run(1);
+		co.UseItem(0);
+		Scenes.Run(1.5f);
+		Assert.Equal(1, co.Bag[0]);
+		Scenes.Run(1);
+		float life = co.myPlayerBehav.life;
+		Scenes.Run(3);
+		Assert.InRange(co.myPlayerBehav.life - life, .1f, 5);
 	}
 
 	// A medkit heals 40 up to 85, and only under 75.
@@ -297,16 +312,16 @@ public class GameTests
 		co.HitPoint(10);
 		int onGround = Play.Named("AR(Clone)").Length;
 		co.PlayerDead();
-		Assert.Equal(("#3", "10", "0", "26", "36"), (co.QueryText.text, co.HitScore.text, co.KillScore.text, co.RankScore.text, co.TotalPointText.text));
+		Assert.Equal(("#3", "10", "0", "26", "18"), (co.QueryText.text, co.HitScore.text, co.KillScore.text, co.RankScore.text, co.TotalPointText.text));
 		Assert.Contains(co.EndMsg.text, co.almstmsg);
-		Assert.Equal(36, PlayerPrefs.GetInt("rpdepot"));
+		Assert.Equal(18, PlayerPrefs.GetInt("rpdepot"));
 		Assert.Equal(onGround + 1, Play.Named("AR(Clone)").Length);
 		Assert.Single(Ground("Item0"));
 		Assert.Single(Ground("Item9"));
 		co.GetComponent<RewardedAds>().ShowRewardedAd();
-		Assert.Equal("73", co.TotalPointText.text);
+		Assert.Equal("36", co.TotalPointText.text);
 		Assert.False(co.MultipleButton.activeSelf);
-		Assert.Equal(72, PlayerPrefs.GetInt("rpdepot"));
+		Assert.Equal(36, PlayerPrefs.GetInt("rpdepot"));
 
 		co = Play.Game();
 		PlayerPrefs.SetInt("ADS", 2);

@@ -86,6 +86,11 @@ public class MenuTests
 		Scenes.Run(5);
 		Assert.Equal(1, menu.RandomCount);
 		Assert.Null(PhotonNetwork.room);
+		menu.RandomCount = 0;
+		menu.RandomTry();
+		menu.StopTry();
+		Scenes.Run(1);
+		Assert.Null(PhotonNetwork.room);
 	}
 
 	// Only a visible, open room whose lobby-listed properties equal the wanted strings is joined.
