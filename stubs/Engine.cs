@@ -329,7 +329,7 @@ namespace UnityEngine
 
 		public void StartCoroutine(IEnumerator routine) => StartRoutine(routine, null);
 		public void StartCoroutine(string methodName, object value) =>
-			StartRoutine((IEnumerator)GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(this, new[] { value }), methodName);
+			StartRoutine((IEnumerator)Application.Call(this, methodName, value), methodName);
 		void StartRoutine(IEnumerator routine, string name)
 		{
 			var t = new Application.Timer { owner = this, routine = routine, name = name };
@@ -495,7 +495,7 @@ namespace UnityEngine
 		}
 
 		// Calls a method of that name, private ones too, and logs what it throws.
-		internal static void Call(object target, string method, params object[] args)
+		internal static object Call(object target, string method, params object[] args)
 		{
 			Type type = target.GetType();
 			if (!methods.TryGetValue((type, method), out MethodInfo m))
@@ -504,9 +504,10 @@ namespace UnityEngine
 					m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).FirstOrDefault(x => x.Name == method);
 				methods[(type, method)] = m;
 			}
-			if (m == null) return;
-			try { m.Invoke(target, m.GetParameters().Length == 0 ? null : args); }
+			if (m == null) return null;
+			try { return m.Invoke(target, m.GetParameters().Length == 0 ? null : args); }
 			catch (TargetInvocationException e) { Log(e.InnerException); }
+			return null;
 		}
 
 		static void Log(Exception e)
