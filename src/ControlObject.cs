@@ -209,12 +209,12 @@ public class ControlObject : Photon.MonoBehaviour {
 		}
 		if (!myManController) {
 			if (GameObject.FindGameObjectWithTag ("Player") != null) {
-				myManController = (Controller)GameObject.FindGameObjectWithTag ("Player").GetComponent<Controller> ();
+				myManController = GameObject.FindGameObjectWithTag ("Player").GetComponent<Controller> ();
 			}
 		}
 		if (!myPlayerBehav) {
 			if (GameObject.FindGameObjectWithTag ("Player") != null) {
-				myPlayerBehav = (PlayerBehaviour)GameObject.FindGameObjectWithTag ("Player").GetComponent<PlayerBehaviour> ();
+				myPlayerBehav = GameObject.FindGameObjectWithTag ("Player").GetComponent<PlayerBehaviour> ();
 			}
 		}
 		UICheck ();
@@ -226,7 +226,7 @@ public class ControlObject : Photon.MonoBehaviour {
 						if (GameObject.FindGameObjectWithTag ("Chopper") == null) {
 							GameObject.Find ("ChopperPos").transform.position = GameObject.Find ("ChopperRoute").transform.position;
 							GameObject.Find ("ChopperPos").transform.eulerAngles = new Vector3 (0f, Random.Range (0, 360), 0f);
-							GameObject Chopper = PhotonNetwork.InstantiateSceneObject (("Chopper"), GameObject.Find ("ChopperPos").transform.position, GameObject.Find ("ChopperPos").transform.rotation, 0, null);
+							GameObject Chopper = PhotonNetwork.InstantiateSceneObject ("Chopper", GameObject.Find ("ChopperPos").transform.position, GameObject.Find ("ChopperPos").transform.rotation, 0, null);
 							Chopper.transform.parent = GameObject.Find ("ChopperPos").transform;
 							Chopper.transform.localPosition = new Vector3 (0, 0, -GameObject.Find ("ChopperRoute").GetComponent<ChopperRandomizer> ().range);
 							Chopper.transform.LookAt (GameObject.Find ("ChopperPos").transform.position);
@@ -244,7 +244,7 @@ public class ControlObject : Photon.MonoBehaviour {
 						if (GameObject.FindGameObjectWithTag ("Chopper") == null) {
 							GameObject.Find ("ChopperPos").transform.position = GameObject.Find ("ChopperRoute").transform.position;
 							GameObject.Find ("ChopperPos").transform.eulerAngles = new Vector3 (0f, Random.Range (0, 360), 0f);
-							GameObject Chopper = PhotonNetwork.InstantiateSceneObject (("Chopper"), GameObject.Find ("ChopperPos").transform.position, GameObject.Find ("ChopperPos").transform.rotation, 0, null);
+							GameObject Chopper = PhotonNetwork.InstantiateSceneObject ("Chopper", GameObject.Find ("ChopperPos").transform.position, GameObject.Find ("ChopperPos").transform.rotation, 0, null);
 							Chopper.transform.parent = GameObject.Find ("ChopperPos").transform;
 							Chopper.transform.localPosition = new Vector3 (0, 0, -GameObject.Find ("ChopperRoute").GetComponent<ChopperRandomizer> ().range);
 							Chopper.transform.LookAt (GameObject.Find ("ChopperPos").transform.position);
@@ -389,32 +389,29 @@ public class ControlObject : Photon.MonoBehaviour {
 
 	public void PutObjects(){
 			StartCoroutine (weaponPutter ());
-			WeaponSlots=new GameObject[ItemCount];
 			WeaponSlots = GameObject.FindGameObjectsWithTag ("LootSlot");
 	}
 	IEnumerator ItemPutter(){
 		int i = 0;
 		while (i < ItemList.Length) {
 			if (i == 0) {
-				int Hm = (Mathf.FloorToInt (ItemCount * ItemPercent [i] / 100f));
+				int Hm = Mathf.FloorToInt (ItemCount * ItemPercent [i] / 100f);
 				int j = 0;
 				while (j < Hm) {
-					WeaponSlots=new GameObject[WeaponCount];
 					WeaponSlots = GameObject.FindGameObjectsWithTag ("LootSlot");
 					int randor = Random.Range (0, WeaponSlots.Length);
-					PhotonNetwork.InstantiateSceneObject (((ItemList [i].name)), WeaponSlots [randor].transform.position, Quaternion.identity, 0, null);
+					PhotonNetwork.InstantiateSceneObject (ItemList [i].name, WeaponSlots [randor].transform.position, Quaternion.identity, 0, null);
 					WeaponSlots [randor].transform.gameObject.tag = "Finish";
 					yield return new WaitForSeconds (.1f);
 					j++;
 				}
 			} else {
-				int Hm = (Mathf.FloorToInt (ItemCount * (ItemPercent [i-1]/100f))+Mathf.FloorToInt (ItemCount * ItemPercent [i] / 100f));
-				int j = (Mathf.FloorToInt (ItemCount * ItemPercent [i-1] / 100f));
+				int Hm = Mathf.FloorToInt (ItemCount * (ItemPercent [i-1]/100f))+Mathf.FloorToInt (ItemCount * ItemPercent [i] / 100f);
+				int j = Mathf.FloorToInt (ItemCount * ItemPercent [i-1] / 100f);
 				while (j < Hm) {
-					WeaponSlots=new GameObject[WeaponCount];
 					WeaponSlots = GameObject.FindGameObjectsWithTag ("LootSlot");
 					int randor = Random.Range (0, WeaponSlots.Length);
-					PhotonNetwork.InstantiateSceneObject (((ItemList [i].name)), WeaponSlots [randor].transform.position, Quaternion.identity, 0, null);
+					PhotonNetwork.InstantiateSceneObject (ItemList [i].name, WeaponSlots [randor].transform.position, Quaternion.identity, 0, null);
 					WeaponSlots [randor].transform.gameObject.tag = "Finish";
 					yield return new WaitForSeconds (.1f);
 					j++;
@@ -435,42 +432,40 @@ public class ControlObject : Photon.MonoBehaviour {
 		int i = 0;
 		while (i < Weapons.Length)	 {
 			if (i == 0) {
-				int Hm = (Mathf.FloorToInt (WeaponCount * WeaponPercents [i] / 100f));
+				int Hm = Mathf.FloorToInt (WeaponCount * WeaponPercents [i] / 100f);
 				int j = 0;
 				while (j < Hm) {
-					WeaponSlots=new GameObject[GameObject.FindGameObjectsWithTag ("LootSlot").Length];
 					WeaponSlots = GameObject.FindGameObjectsWithTag ("LootSlot");
 					int randor = Random.Range (0, WeaponSlots.Length);
-					PhotonNetwork.InstantiateSceneObject (((Weapons [i].name)), WeaponSlots [randor].transform.position, Quaternion.identity, 0, null);
+					PhotonNetwork.InstantiateSceneObject (Weapons [i].name, WeaponSlots [randor].transform.position, Quaternion.identity, 0, null);
 					if (i == 0) {
-						PhotonNetwork.InstantiateSceneObject (((Items [4].name)), WeaponSlots [randor].transform.position + Random.insideUnitSphere + Vector3.up * 2f, Quaternion.identity, 0, null);
+						PhotonNetwork.InstantiateSceneObject (Items [4].name, WeaponSlots [randor].transform.position + Random.insideUnitSphere + Vector3.up * 2f, Quaternion.identity, 0, null);
 					}
 					WeaponSlots [randor].transform.gameObject.tag = "Finish";
 					yield return new WaitForSeconds (.1f);
 					j++;
 				}
 			} else {
-				int Hm = (Mathf.FloorToInt (WeaponCount * (WeaponPercents [i-1]/100f))+Mathf.FloorToInt (WeaponCount * WeaponPercents [i] / 100f));
-				int j = (Mathf.FloorToInt (WeaponCount * WeaponPercents [i-1] / 100f));
+				int Hm = Mathf.FloorToInt (WeaponCount * (WeaponPercents [i-1]/100f))+Mathf.FloorToInt (WeaponCount * WeaponPercents [i] / 100f);
+				int j = Mathf.FloorToInt (WeaponCount * WeaponPercents [i-1] / 100f);
 				while (j < Hm) {
-					WeaponSlots=new GameObject[WeaponCount];
 					WeaponSlots = GameObject.FindGameObjectsWithTag ("LootSlot");
 					int randor = Random.Range (0, WeaponSlots.Length);
-					PhotonNetwork.InstantiateSceneObject (((Weapons [i].name)), WeaponSlots [randor].transform.position, Quaternion.identity, 0, null);
+					PhotonNetwork.InstantiateSceneObject (Weapons [i].name, WeaponSlots [randor].transform.position, Quaternion.identity, 0, null);
 					if(i==3 || i==4 || i == 9){
-						PhotonNetwork.InstantiateSceneObject (((Items [4].name)), WeaponSlots [randor].transform.position + Random.insideUnitSphere, Quaternion.identity, 0, null);
+						PhotonNetwork.InstantiateSceneObject (Items [4].name, WeaponSlots [randor].transform.position + Random.insideUnitSphere, Quaternion.identity, 0, null);
 					}
 					if(i==2 || i == 5){
-							PhotonNetwork.InstantiateSceneObject (((Items [5].name)), WeaponSlots [randor].transform.position + Random.insideUnitSphere, Quaternion.identity, 0, null);
+							PhotonNetwork.InstantiateSceneObject (Items [5].name, WeaponSlots [randor].transform.position + Random.insideUnitSphere, Quaternion.identity, 0, null);
 					}
 					if(i==7 || i == 8 || i==11){
-						PhotonNetwork.InstantiateSceneObject (((Items [6].name)), WeaponSlots [randor].transform.position + Random.insideUnitSphere, Quaternion.identity, 0, null);
+						PhotonNetwork.InstantiateSceneObject (Items [6].name, WeaponSlots [randor].transform.position + Random.insideUnitSphere, Quaternion.identity, 0, null);
 					}
 					if (i == 1 || i == 12) {
-						PhotonNetwork.InstantiateSceneObject (((Items [7].name)), WeaponSlots [randor].transform.position + Random.insideUnitSphere, Quaternion.identity, 0, null);
+						PhotonNetwork.InstantiateSceneObject (Items [7].name, WeaponSlots [randor].transform.position + Random.insideUnitSphere, Quaternion.identity, 0, null);
 					}
 					if(i == 6){
-						PhotonNetwork.InstantiateSceneObject (((Items [8].name)), WeaponSlots [randor].transform.position + Random.insideUnitSphere, Quaternion.identity, 0, null);
+						PhotonNetwork.InstantiateSceneObject (Items [8].name, WeaponSlots [randor].transform.position + Random.insideUnitSphere, Quaternion.identity, 0, null);
 					}
 					WeaponSlots [randor].transform.gameObject.tag = "Finish";
 					yield return new WaitForSeconds (.1f);
@@ -488,10 +483,9 @@ public class ControlObject : Photon.MonoBehaviour {
 	IEnumerator CarPutter(){
 		int i = 0;
 		while (i < 1) {
-			CarSlots=new GameObject[GameObject.FindGameObjectsWithTag ("CarSlot").Length];
 			CarSlots = GameObject.FindGameObjectsWithTag ("CarSlot");
 			int randor = Random.Range (0, CarSlots.Length);
-			PhotonNetwork.InstantiateSceneObject (((Car.name)), CarSlots [randor].transform.position, Quaternion.identity, 0, null);
+			PhotonNetwork.InstantiateSceneObject (Car.name, CarSlots [randor].transform.position, Quaternion.identity, 0, null);
 			CarSlots [randor].transform.gameObject.tag = "Finish";
 			yield return new WaitForSeconds (.1f);
 			i++;
@@ -586,7 +580,7 @@ public class ControlObject : Photon.MonoBehaviour {
 	}
 	[PunRPC]
 	void weapondroprpc(int itemNo,Vector3 pos){
-		PhotonNetwork.InstantiateSceneObject (((Weapons [itemNo].name)), pos, Quaternion.identity, 0, null);
+		PhotonNetwork.InstantiateSceneObject (Weapons [itemNo].name, pos, Quaternion.identity, 0, null);
 	}
 	//ButtonManager
 	public void Jump(){
@@ -727,7 +721,7 @@ public class ControlObject : Photon.MonoBehaviour {
 	public void FullBlinker(){
 		if (!GameObject.FindGameObjectWithTag ("EditorOnly")) {
 			GameObject Blinker = Instantiate (blinker, transform.position, Quaternion.identity);
-			Blinker.transform.parent = (transform);
+			Blinker.transform.parent = transform;
 			Blinker.transform.localPosition = Vector3.zero;
 			Blinker.transform.localEulerAngles = Vector3.zero;
 			Blinker.transform.localScale = new Vector3 (1, 1, 1);
@@ -752,11 +746,11 @@ public class ControlObject : Photon.MonoBehaviour {
 	}
 	[PunRPC]
 	void itemdroprpc(int itemNo,Vector3 pos){
-		PhotonNetwork.InstantiateSceneObject (((ItemList [itemNo].name)), pos, Quaternion.identity, 0, null);
+		PhotonNetwork.InstantiateSceneObject (ItemList [itemNo].name, pos, Quaternion.identity, 0, null);
 	}
 	[PunRPC]
 	void bulletdroprpc(int itemNo,Vector3 pos,int count){
-		GameObject g = PhotonNetwork.InstantiateSceneObject (((ItemList [itemNo].name)), pos, Quaternion.identity, 0, null);
+		GameObject g = PhotonNetwork.InstantiateSceneObject (ItemList [itemNo].name, pos, Quaternion.identity, 0, null);
 		g.GetComponent<ItemGround> ().BulletCount = count;
 		g.GetComponent<ItemGround> ().BulletFix (count);
 	}
@@ -772,31 +766,26 @@ public class ControlObject : Photon.MonoBehaviour {
 				}
 			}
 			if(Bag[dropid]==4){
-				Count= Mathf.FloorToInt(myPlayerBehav.ARAmmo * 1f/FindMatchedBullet);
 				Count=Mathf.FloorToInt(myPlayerBehav.ARAmmo *1f / FindMatchedBullet);
 				myPlayerBehav.ARAmmo -=Mathf.FloorToInt(myPlayerBehav.ARAmmo * 1f /FindMatchedBullet);
 				Destroy (GameObject.Find ("BulletCountSlot" + dropid.ToString ()));
 					}
 			if (Bag [dropid] == 5) {
-				Count= Mathf.FloorToInt(myPlayerBehav.SMGAmmo * 1f /FindMatchedBullet);
 				Count=Mathf.FloorToInt(myPlayerBehav.SMGAmmo *1f / FindMatchedBullet);
 				myPlayerBehav.SMGAmmo -=Mathf.FloorToInt(myPlayerBehav.SMGAmmo * 1f /FindMatchedBullet);
 				Destroy (GameObject.Find ("BulletCountSlot" + dropid.ToString ()));
 			}
 			if(Bag[dropid]==6){
-				Count= Mathf.FloorToInt(myPlayerBehav.SRAmmo * 1f / FindMatchedBullet);
 				Count=Mathf.FloorToInt(myPlayerBehav.SRAmmo *1f /FindMatchedBullet);
 				myPlayerBehav.SRAmmo -=Mathf.FloorToInt(myPlayerBehav.SRAmmo * 1f /FindMatchedBullet);
 				Destroy (GameObject.Find ("BulletCountSlot" + dropid.ToString ()));
 			}
 			if (Bag [dropid] == 7) {
-				Count= Mathf.FloorToInt(myPlayerBehav.PSAmmo * 1f /FindMatchedBullet);
 				Count=Mathf.FloorToInt(myPlayerBehav.PSAmmo *1f / FindMatchedBullet);
 				myPlayerBehav.PSAmmo -=Mathf.FloorToInt(myPlayerBehav.PSAmmo * 1f / FindMatchedBullet);
 				Destroy (GameObject.Find ("BulletCountSlot" + dropid.ToString ()));
 			}
 			if (Bag [dropid] == 8) {
-				Count= Mathf.FloorToInt(myPlayerBehav.SGAmmo * 1f /FindMatchedBullet);
 				Count=Mathf.FloorToInt(myPlayerBehav.SGAmmo *1f /FindMatchedBullet);
 				myPlayerBehav.SGAmmo -=Mathf.FloorToInt(myPlayerBehav.SGAmmo * 1f / FindMatchedBullet);
 				Destroy (GameObject.Find ("BulletCountSlot" + dropid.ToString ()));
@@ -848,7 +837,7 @@ public class ControlObject : Photon.MonoBehaviour {
 	}
 	[PunRPC]
 	void LeftMine(int ID, Vector3 Pos){
-		GameObject Leftmine = PhotonNetwork.InstantiateSceneObject ((ItemList [17].name), Pos, Quaternion.identity, 0, null);
+		GameObject Leftmine = PhotonNetwork.InstantiateSceneObject (ItemList [17].name, Pos, Quaternion.identity, 0, null);
 		Leftmine.GetComponent<MineScript> ().OwnerID = ID;
 	}
 	void cancelPills(){
@@ -949,7 +938,7 @@ public class ControlObject : Photon.MonoBehaviour {
 	}
 	[PunRPC]
 	void DropBags(Vector3 Pos){
-		PhotonNetwork.InstantiateSceneObject (((ItemList[9].name)), Pos+Vector3.up*2, Quaternion.identity, 0, null);
+		PhotonNetwork.InstantiateSceneObject (ItemList[9].name, Pos+Vector3.up*2, Quaternion.identity, 0, null);
 	}
 	bool paused;
 	public void ResumePause(){
@@ -1041,7 +1030,7 @@ public class ControlObject : Photon.MonoBehaviour {
 	}
 	[PunRPC]
 	void dropVestRPC(float live,float VestMult,Vector3 pos){
-		GameObject g = PhotonNetwork.InstantiateSceneObject (((ItemList [9+Mathf.FloorToInt(VestMult)].name)), pos, Quaternion.identity, 0, null);
+		GameObject g = PhotonNetwork.InstantiateSceneObject (ItemList [9+Mathf.FloorToInt(VestMult)].name, pos, Quaternion.identity, 0, null);
 		g.GetComponent<ItemGround> ().HelmetLiver(live);
 	}
 	public void WearHelmet(int Level,float live){
@@ -1065,7 +1054,7 @@ public class ControlObject : Photon.MonoBehaviour {
 	}
 	[PunRPC]
 	void drophelmetRPC(float live,float multip,Vector3 pos){
-		GameObject g = PhotonNetwork.InstantiateSceneObject (((ItemList[12+Mathf.FloorToInt(multip)].name)), pos, Quaternion.identity, 0, null);
+		GameObject g = PhotonNetwork.InstantiateSceneObject (ItemList[12+Mathf.FloorToInt(multip)].name, pos, Quaternion.identity, 0, null);
 		g.GetComponent<ItemGround> ().HelmetLiver(live);
 	}
 	void OnPhotonSerializeView(PhotonStream stream, PhotonMessageInfo info){
