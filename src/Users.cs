@@ -49,9 +49,7 @@ public class Users : MonoBehaviour
 		else {
 			print (download.text);
 			if (download.text.Length>1&&!InviteBox.activeInHierarchy) {
-				string line = download.text;
-				char splitter = char.Parse("|");
-				string[] someText = line.Split(splitter);
+				string[] someText = download.text.Split('|');
 
 				eventID = System.Convert.ToInt32(someText[1]);
 				InvitationText.text = someText[0] +" send you a lobby invitation.";
@@ -131,24 +129,20 @@ public class Users : MonoBehaviour
 						print ("ss");
 						if (download.text!=null)
 						{
-								string line = download.text;
-								char splitter = char.Parse("|");
-								string[] someText = line.Split(splitter);
+								string[] someText = download.text.Split('|');
 
 								for(int i=0;i<someText.Length-1;i++)
 								{
-										GameObject FriendBoxy = Instantiate (FriendObject,FriendObject.transform.position,FriendObject.transform.rotation) as GameObject;
+										GameObject FriendBoxy = Instantiate (FriendObject,FriendObject.transform.position,FriendObject.transform.rotation);
 										FriendBoxy.transform.parent=FriendBox;
 										FriendBoxy.transform.localPosition=Vector3.zero;
 					FriendBoxy.GetComponent<RectTransform>().localPosition=new Vector3(0,-14-(i*10),0);
 										FriendBoxy.transform.localScale = new Vector3(1,0.09f,1);
-										string linex = someText[i];
-										char splitterx = char.Parse("/");
-										string[] SingleObject = linex.Split(splitterx);
+										string[] SingleObject = someText[i].Split('/');
 
 					FriendBoxy.GetComponent<OnlineFriend>().myName.text = SingleObject[0];
 					  FriendBoxy.GetComponent<OnlineFriend>().FriendID =SingleObject[1];
-					FriendBoxy.GetComponent<OnlineFriend>().InvIcon.SetActive(SingleObject[2]=="0"?true:false);
+					FriendBoxy.GetComponent<OnlineFriend>().InvIcon.SetActive(SingleObject[2]=="0");
 								}
 						}
 				}
@@ -169,11 +163,9 @@ public class Users : MonoBehaviour
 		else {
 			print (download.text);
 			if (download.text.Length>1&&FriendReqBox.childCount == 0) {
-				string line = download.text;
-				char splitter = char.Parse("|");
-				string[] someText = line.Split(splitter);
+				string[] someText = download.text.Split('|');
 
-				GameObject FriendReq = Instantiate (FriendInvitator,FriendInvitator.transform.position,FriendInvitator.transform.rotation) as GameObject;
+				GameObject FriendReq = Instantiate (FriendInvitator,FriendInvitator.transform.position,FriendInvitator.transform.rotation);
 				FriendReq.transform.parent=FriendReqBox;
 				FriendReq.transform.localScale =new Vector3(1,1,1);
 				FriendReq.transform.localPosition=Vector3.zero;
@@ -235,9 +227,7 @@ public class Users : MonoBehaviour
 		else {
 			print (download.text);
 			if (download.text.Length > 1) {
-				string line = download.text;
-				char splitter = char.Parse("|");
-				string[] someText = line.Split(splitter);
+				string[] someText = download.text.Split('|');
 
 				LobbyFriend.SetActive(true);
 				LobbyFriendName.text = 	someText[0];
@@ -307,10 +297,10 @@ public class Users : MonoBehaviour
 	}
 	public void AcceptCancelFriend( int x , int olayId)
 	{
-		StartCoroutine(AddFriendRoutine(x,olayId));
+		StartCoroutine(AcceptCancelFriendRoutine(x,olayId));
 
 	}
-	 IEnumerator AddFriendRoutine( int state ,int Oid)
+	 IEnumerator AcceptCancelFriendRoutine( int state ,int Oid)
 	{
 		WWWForm form = new WWWForm();
 		form.AddField ("state",state);
