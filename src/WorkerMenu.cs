@@ -113,7 +113,7 @@ SceneNameGame = "DuoScene";
                 GetComponent<MenuEngine>().StartDuoMatch();
         if (Master)
         {
-            gameObject.GetComponent<WorkerMenu>().RandomTry();
+            RandomTry();
             }
     
             }
@@ -126,7 +126,7 @@ SceneNameGame = "DuoScene";
             GetComponent<MenuEngine>().CancelDuo();
                     if (Master)
                     {
-                        gameObject.GetComponent<WorkerMenu>().StopTry();
+                        StopTry();
                     }
                 }
 
@@ -173,8 +173,7 @@ connected = false;
         // connecting does not connect twice.
         if (PhotonNetwork.connectionStateDetailed == ClientState.PeerCreated)
         {
-            System.String ver = "0.9";
-            PhotonNetwork.ConnectUsingSettings(ver);
+            PhotonNetwork.ConnectUsingSettings("0.9");
         }
 
         if (string.IsNullOrEmpty(PhotonNetwork.playerName))
@@ -275,10 +274,10 @@ Matching = false;
         yield return new WaitForSeconds(1);
 
 
-        string dduo = (duo) ? "1" : "0";
+        string duof = (duo) ? "1" : "0";
         string aim = (autoaim) ? "4" : "5";
 
-        JoinRandom(aim, dduo, MaxPlayerFromTable);
+        JoinRandom(aim, duof, MaxPlayerFromTable);
 
     }
 
@@ -326,8 +325,8 @@ Matching = false;
 
         // Only properties listed for the lobby can be matched by JoinRandomRoom filters, so "Aim"
         // and "Duo" must stay in this list.
-        string[] sqlRoomPropsForLobby = new string[] { "Aim", "Duo" };
-        RoomOptions roomOptions = new RoomOptions() { customRoomProperties = roomProps, customRoomPropertiesForLobby = sqlRoomPropsForLobby, maxPlayers = maxPlayers };
+        string[] roomPropsForLobby = new string[] { "Aim", "Duo" };
+        RoomOptions roomOptions = new RoomOptions() { customRoomProperties = roomProps, customRoomPropertiesForLobby = roomPropsForLobby, maxPlayers = maxPlayers };
 
         PhotonNetwork.CreateRoom(name, roomOptions, TypedLobby.Default);
     }
