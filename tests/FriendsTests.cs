@@ -40,7 +40,7 @@ public class FriendsTests
 	}
 
 	[Fact]
-	public void U1_PlayerIdDrawnShownAndRegistered()
+	public void PlayerIdDrawnShownAndRegistered()
 	{
 		Play.Server();
 		Users users = Play.Menu(() => PlayerPrefs.SetString("NickName", "Ana")).GetComponent<Users>();
@@ -56,7 +56,7 @@ public class FriendsTests
 	}
 
 	[Fact]
-	public void U2_AddFriendByThreeFields()
+	public void AddFriendByThreeFields()
 	{
 		Users users = Ana(out int me);
 		Scenes.Run(.1f);
@@ -71,7 +71,7 @@ public class FriendsTests
 	}
 
 	[Fact]
-	public void U3_FriendRequestAcceptedOrDeclined()
+	public void FriendRequestAcceptedOrDeclined()
 	{
 		Users users = Ana(out int me);
 		int bea = Player("Bea"), cid = Player("Cid");
@@ -92,7 +92,7 @@ public class FriendsTests
 	}
 
 	[Fact]
-	public void U4_FriendList()
+	public void FriendList()
 	{
 		Play.Server();
 		int me = Player("Ana"), bea = Player("Bea"), cid = Player("Cid");
@@ -109,7 +109,7 @@ public class FriendsTests
 	}
 
 	[Fact]
-	public void U5_InviteAFriend()
+	public void InviteAFriend()
 	{
 		Users users = Ana(out int me);
 		int bea = Player("Bea");
@@ -124,7 +124,7 @@ public class FriendsTests
 	}
 
 	[Fact]
-	public void U6_LobbyInvitationAcceptedOrDeclined()
+	public void LobbyInvitationAcceptedOrDeclined()
 	{
 		Users users = Ana(out int me);
 		WorkerMenu menu = users.GetComponent<WorkerMenu>();
@@ -142,7 +142,7 @@ public class FriendsTests
 	}
 
 	[Fact]
-	public void U7_ReadyReachesTheServer()
+	public void ReadyReachesTheServer()
 	{
 		Users users = Ana(out int me);
 		int bea = Player("Bea");
@@ -157,7 +157,7 @@ public class FriendsTests
 	}
 
 	[Fact]
-	public void U8_LobbyStateEverySecond()
+	public void LobbyStateEverySecond()
 	{
 		Users users = Ana(out int me);
 		int bea = Player("Bea");

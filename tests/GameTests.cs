@@ -8,7 +8,7 @@ public class GameTests
 	static ItemGround[] Ground(string item) => Play.Named(item + "(Clone)").Select(g => g.GetComponent<ItemGround>()).ToArray();
 
 	[Fact]
-	public void G1_SoloMatchStart()
+	public void SoloMatchStart()
 	{
 		ControlObject co = Play.Game();
 		co.myPlayerBehav = null;
@@ -31,7 +31,7 @@ public class GameTests
 	}
 
 	[Fact]
-	public void G1_DuoWaitsForThePartner()
+	public void DuoWaitsForThePartner()
 	{
 		ControlObject co = Play.Game(1);
 		Scenes.Run(3);
@@ -47,7 +47,7 @@ public class GameTests
 	[Theory]
 	[InlineData(0, "5")]
 	[InlineData(1, "4")]
-	public void G2_Loot(int map, string aim)
+	public void Loot(int map, string aim)
 	{
 		Play.Game(0, map);
 		Scenes.Run(3);
@@ -61,7 +61,7 @@ public class GameTests
 	}
 
 	[Fact]
-	public void G3_TestMatch()
+	public void TestMatch()
 	{
 		ControlObject co = Play.Game();
 		co.needplayer = 1;
@@ -80,7 +80,7 @@ public class GameTests
 	}
 
 	[Fact]
-	public void G4_WeaponSlots()
+	public void WeaponSlots()
 	{
 		ControlObject co = Play.Game();
 		co.GrabWeapon(0);
@@ -104,7 +104,7 @@ public class GameTests
 	}
 
 	[Fact]
-	public void G5_Bag()
+	public void Bag()
 	{
 		ControlObject co = Play.Game();
 		co.GrabbedAmmo = 30;
@@ -131,7 +131,7 @@ public class GameTests
 	}
 
 	[Fact]
-	public void G6_MedkitAndPillsCancelledByWalking()
+	public void MedkitAndPillsCancelledByWalking()
 	{
 		ControlObject co = Play.Game();
 		co.myPlayerBehav.life = 50;
@@ -186,7 +186,7 @@ public class GameTests
 	}
 
 	[Fact]
-	public void G7_Mine()
+	public void Mine()
 	{
 		ControlObject co = Play.Game();
 		co.GrabItem(16);
@@ -196,7 +196,7 @@ public class GameTests
 	}
 
 	[Fact]
-	public void G8_Armour()
+	public void Armour()
 	{
 		ControlObject co = Play.Game();
 		co.WearVest(1, 100);
@@ -218,7 +218,7 @@ public class GameTests
 	}
 
 	[Fact]
-	public void G9_Controls()
+	public void Controls()
 	{
 		ControlObject co = Play.Game();
 		Controller man = co.myManController;
@@ -273,7 +273,7 @@ public class GameTests
 	}
 
 	[Fact]
-	public void G10_KillsAndDamage()
+	public void KillsAndDamage()
 	{
 		ControlObject co = Play.Game();
 		PlayerPrefs.SetString("NickName", "Ana");
@@ -299,7 +299,7 @@ public class GameTests
 	}
 
 	[Fact]
-	public void G11_GameOver()
+	public void GameOver()
 	{
 		ControlObject co = Play.Game();
 		Scenes.Run(.1f);
@@ -333,7 +333,7 @@ public class GameTests
 	}
 
 	[Fact]
-	public void G12_Menus()
+	public void Menus()
 	{
 		ControlObject co = Play.Game();
 		co.MapFocuser();
@@ -363,7 +363,7 @@ public class GameTests
 	}
 
 	[Fact]
-	public void G13_CountdownSyncAndFocus()
+	public void CountdownSyncAndFocus()
 	{
 		ControlObject co = Play.Game();
 		Scenes.Run(5);

@@ -5,7 +5,7 @@ using Xunit;
 public class MenuTests
 {
 	[Fact]
-	public void M1_ConnectsOnceAndNamesAGuest()
+	public void ConnectsOnceAndNamesAGuest()
 	{
 		var output = Play.Output();
 		WorkerMenu menu = Play.Menu();
@@ -18,7 +18,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void M2_SoloAndDuo()
+	public void SoloAndDuo()
 	{
 		WorkerMenu menu = Play.Menu();
 		MenuEngine engine = menu.GetComponent<MenuEngine>();
@@ -38,7 +38,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void M3_MapPicksSceneAimAndLevel()
+	public void MapPicksSceneAimAndLevel()
 	{
 		WorkerMenu menu = Play.Menu();
 		Scenes.Run(.5f);
@@ -60,7 +60,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void M4_QuickMatchRetriesThenMakesARoom()
+	public void QuickMatchRetriesThenMakesARoom()
 	{
 		WorkerMenu menu = Play.Menu();
 		Scenes.Run(.5f);
@@ -118,7 +118,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void M5_PartyMatchStartsAndStopsWithReady()
+	public void PartyMatchStartsAndStopsWithReady()
 	{
 		WorkerMenu menu = Play.Menu();
 		Users users = menu.GetComponent<Users>();
@@ -140,7 +140,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void M6_JoinAFriendsRoom()
+	public void JoinAFriendsRoom()
 	{
 		WorkerMenu menu = Play.Menu();
 		Scenes.Run(.5f);
@@ -156,7 +156,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void M7_ConnectionLostOrFailed()
+	public void ConnectionLostOrFailed()
 	{
 		WorkerMenu menu = Play.Menu();
 		Scenes.Run(.5f);
